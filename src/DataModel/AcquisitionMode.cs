@@ -1,0 +1,11 @@
+namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.DataModel
+{
+    /// <summary>
+    /// データ取得モード。
+    /// </summary>
+    public enum AcquisitionMode
+    {
+        Normal,
+        Real,
+    }
+}
