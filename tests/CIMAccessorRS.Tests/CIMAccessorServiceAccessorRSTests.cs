@@ -19,18 +19,63 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.Tests
         private class ProxyFactory : IServiceProxyFactory<ICIMAccessorServiceRS>
         {
             private Func<int, GetSCSInfoRetVal> answer;
+            private Exception closeError;
 
             public int Created { get; private set; }
 
-            public ProxyFactory(Func<int, GetSCSInfoRetVal> answer)
+            public ChannelProxy First { get; private set; }
+
+            /// <param name="closeError">When given, proxies are channels whose Close throws it.</param>
+            public ProxyFactory(Func<int, GetSCSInfoRetVal> answer, Exception closeError = null)
             {
                 this.answer = answer;
+                this.closeError = closeError;
             }
 
             public ICIMAccessorServiceRS Create()
             {
-                return new Proxy(this.answer, ++this.Created);
+                if (this.closeError == null)
+                {
+                    return new Proxy(this.answer, ++this.Created);
+                }
+                var proxy = new ChannelProxy(this.answer, ++this.Created, this.closeError);
+                this.First = this.First ?? proxy;
+                return proxy;
             }
+        }
+
+        /// <summary>
+        /// An open channel whose Close throws; Abort is counted.
+        /// </summary>
+        public class ChannelProxy : Proxy, ICommunicationObject
+        {
+            private Exception closeError;
+
+            public int Aborted { get; private set; }
+
+            public ChannelProxy(Func<int, GetSCSInfoRetVal> answer, int number, Exception closeError)
+                : base(answer, number)
+            {
+                this.closeError = closeError;
+            }
+
+            public CommunicationState State => CommunicationState.Opened;
+            public void Close() => throw this.closeError;
+            public void Close(TimeSpan timeout) => throw this.closeError;
+            public void Abort() => this.Aborted++;
+            public void Open() => throw new NotSupportedException();
+            public void Open(TimeSpan timeout) => throw new NotSupportedException();
+            public IAsyncResult BeginClose(AsyncCallback callback, object state) => throw new NotSupportedException();
+            public IAsyncResult BeginClose(TimeSpan timeout, AsyncCallback callback, object state) => throw new NotSupportedException();
+            public void EndClose(IAsyncResult result) => throw new NotSupportedException();
+            public IAsyncResult BeginOpen(AsyncCallback callback, object state) => throw new NotSupportedException();
+            public IAsyncResult BeginOpen(TimeSpan timeout, AsyncCallback callback, object state) => throw new NotSupportedException();
+            public void EndOpen(IAsyncResult result) => throw new NotSupportedException();
+            public event EventHandler Closed { add { } remove { } }
+            public event EventHandler Closing { add { } remove { } }
+            public event EventHandler Faulted { add { } remove { } }
+            public event EventHandler Opened { add { } remove { } }
+            public event EventHandler Opening { add { } remove { } }
         }
 
         public class Proxy : ICIMAccessorServiceRS
@@ -62,6 +107,20 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.Tests
 
             Assert.Equal("<StationInfo />", result.XML);
             Assert.Equal(2, factory.Created);
+        }
+
+        [Fact]
+        public void FailingCloseOfOpenChannelIsAbortedAndRetried()
+        {
+            var factory = new ProxyFactory(
+                n => n == 1 ? throw new CommunicationException() : new GetSCSInfoRetVal("<StationInfo />"),
+                new CommunicationException("close failed"));
+
+            GetSCSInfoRetVal result = new CIMAccessorServiceAccessorRS(factory).GetSCSInfo(Args);
+
+            Assert.Equal("<StationInfo />", result.XML);
+            Assert.Equal(2, factory.Created);
+            Assert.Equal(1, factory.First.Aborted);
         }
 
         [Fact]

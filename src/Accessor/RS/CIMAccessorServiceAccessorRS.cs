@@ -60,7 +60,7 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.Accessor.RS
                             cproxy.Abort();
                         }
                     }
-                    catch (ContextMarshalException)
+                    catch (CommunicationException)
                     {
                         // A close that fails for these reasons is swallowed after aborting, so
                         // Dispose still completes.
