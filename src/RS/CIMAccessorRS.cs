@@ -84,9 +84,9 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.RS
         /// <summary>
         /// Train values written into each module element; NIO and NIU both use 1.
         /// </summary>
-        private const int RsTraionFIO = 0;
-        private const int RsTraionNIO = 1;
-        private const int RsTraionNIU = 1;
+        private const int RsTrainFIO = 0;
+        private const int RsTrainNIO = 1;
+        private const int RsTrainNIU = 1;
         #endregion Member Variables
 
         #region Private Method
@@ -133,7 +133,7 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.RS
                     CIMAccessorRS.WriteNIOList(domainNumber, stationNumber, rsModules.NIOList, mode, xml);
                     // NIU receives its train as a parameter, unlike FIO and NIO, which use their
                     // constants directly.
-                    CIMAccessorRS.WriteNIUList(domainNumber, stationNumber, rsModules.NIUList, mode, xml, CIMAccessorRS.RsTraionNIU);
+                    CIMAccessorRS.WriteNIUList(domainNumber, stationNumber, rsModules.NIUList, mode, xml, CIMAccessorRS.RsTrainNIU);
                 }
                 xml.WriteEndElement();
                 xml.WriteEndElement();
@@ -158,7 +158,7 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.RS
                 writer.WriteAttributeString("ModuleType", address.ModuleType);
                 writer.WriteAttributeString("NodeNumber", address.NodeNumber.ToString());
                 writer.WriteAttributeString("SlotNumber", address.SlotNumber.ToString());
-                writer.WriteAttributeString("Train", CIMAccessorRS.RsTraionFIO.ToString());
+                writer.WriteAttributeString("Train", CIMAccessorRS.RsTrainFIO.ToString());
                 writer.WriteAttributeString("AcquisitionMode", mode.ToString());
                 writer.WriteEndElement();
             }
@@ -178,7 +178,7 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.RS
                 writer.WriteAttributeString("NodeNumber", address.NodeNumber.ToString());
                 writer.WriteAttributeString("UnitNumber", address.UnitNumber.ToString());
                 writer.WriteAttributeString("SlotNumber", address.SlotNumber.ToString());
-                writer.WriteAttributeString("Train", CIMAccessorRS.RsTraionNIO.ToString());
+                writer.WriteAttributeString("Train", CIMAccessorRS.RsTrainNIO.ToString());
                 writer.WriteAttributeString("AcquisitionMode", mode.ToString());
                 writer.WriteEndElement();
             }
