@@ -276,15 +276,15 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.RS
                 // Set before anything can fail, so on failure the caller gets an empty dictionary,
                 // not null.
                 attachments = new Dictionary<string, string>();
-                ICIMAccessorServiceAccessorRS accesor = this.factory.GetAccessor();
-                if (accesor != null)
+                ICIMAccessorServiceAccessorRS accessor = this.factory.GetAccessor();
+                if (accessor != null)
                 {
                     try
                     {
                         // Retries and error mapping happen inside the accessor; any exception that
                         // still reaches here is only logged, not rethrown.
-                        var rslts =
-                            accesor.GetSCSInfo(
+                        var retVal =
+                            accessor.GetSCSInfo(
                                 new Accessor.RS.Args.GetSCSInfoArgs(
                                     this.adServerIPAddress,
                                     this.projectId,
@@ -295,8 +295,8 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.RS
                                         mode),
                                     proxyIpAddress));
 
-                        ret = rslts.XML;
-                        attachments = rslts.Attachments;
+                        ret = retVal.XML;
+                        attachments = retVal.Attachments;
                     }
                     catch (CIMException ex)
                     {
