@@ -43,14 +43,14 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.Accessor.RS
 
             EndpointAddress address =
                     new EndpointAddress(string.Format("net.tcp://{0}:{1}/Welbetor/CIMAccessorServiceRS", host, port));
-            var factory =
+            var proxy =
                 new CIMAccessorServiceProxyRS(binding, address);
             // Lets the service impersonate the calling Windows user, so the service acts under the
             // caller's own permissions.
-            factory.ClientCredentials.Windows.AllowedImpersonationLevel =
+            proxy.ClientCredentials.Windows.AllowedImpersonationLevel =
                 TokenImpersonationLevel.Impersonation;
 
-            return factory;
+            return proxy;
         }
         #endregion
     }
