@@ -22,7 +22,7 @@ namespace Welbetor.IA.iPCS.ChronusENG.CIMAccessor.Accessor.RS
         { }
         #endregion
 
-        #region ICIMAccessorRSServiceProxy implementation
+        #region ICIMAccessorServiceRS implementation
         /// <summary>
         /// ステーション情報を取得します
         /// </summary>
